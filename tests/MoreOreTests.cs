@@ -190,5 +190,24 @@ namespace MoreOre.Tests
                 Assert.Equal(Drop("SilverOre", 1), Host.BreakRock(rock, NextToPlayer));
             Assert.Empty(Host.BreakRock("Rock_3", NextToPlayer));
         }
+
+        [Fact]
+        public void WithDropEverywhereOffOreDropsOnlyInItsOriginBiome()
+        {
+            Mod.dropEverywhere.Value = false;
+            SilverAtFullChance();
+            Assert.Equal(Drop("SilverOre", 1), Host.BreakRock("Rock_4", NextToPlayer));
+            Player.s_players.Clear();
+            Host.PlacePlayer("PickaxeSilver", Heightmap.Biome.Meadows, 0f);
+            Assert.Empty(Host.BreakRock("Rock_4", NextToPlayer));
+        }
+
+        [Fact]
+        public void DigInSkillModeUsesTheDiggingPlayersSkill()
+        {
+            Mod.dropFromTerrain.Value = true;
+            Host.PlacePlayer("PickaxeSilver", Heightmap.Biome.Mountain, 1f);
+            Assert.Equal(Drop("SilverOre", 1), Host.Dig("digg", NextToPlayer));
+        }
     }
 }

@@ -30,8 +30,12 @@ namespace ModAttacksNS
             if (weapon?.m_dropPrefab == null)
                 return;
 
-            // PASkillLevel is not refreshed on this path. In skill mode the value left by the last
-            // rock hit is used, 0 before any.
+            // PA SKILL CHECK START
+            var skillLevel = player.GetSkillFactor(Skills.SkillType.Pickaxes);
+            Mod.PASkillLevel = (uint)Mathf.Floor(skillLevel * 100);
+            Mod.logger.LogInfo($"skill level : {Mod.PASkillLevel}");
+            // PA SKILL CHECK END
+
             OreGenerator.ProcessRock(hitPoint, weapon.m_dropPrefab.name, biome);
 
         }

@@ -127,7 +127,14 @@ namespace ModGeneratorNS
             if (Mod.dropEverywhere.Value)
                 return true;
 
-            return true;
+            // Otherwise only the item's origin biome.
+            return biome == dropCode switch
+            {
+                ItemNames.TinOre or ItemNames.CopperOre => Heightmap.Biome.BlackForest,
+                ItemNames.IronScrap or ItemNames.Coal => Heightmap.Biome.Swamp,
+                ItemNames.SilverOre or ItemNames.Obsidian => Heightmap.Biome.Mountain,
+                _ => Heightmap.Biome.Plains, // BlackMetalScrap
+            };
         }
 
         /// <summary>
