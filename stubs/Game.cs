@@ -184,7 +184,6 @@ public class Destructible : MonoBehaviour
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void Destroy(Vector3 hitPoint, Vector3 hitDir)
     {
-        UnityEngine.Object.Destroy(gameObject);
     }
 }
 
