@@ -102,6 +102,7 @@ namespace MoreOre.Tests
             Mod.dropFromTerrain.Value = true;
             Assert.Empty(Host.Dig("digg_v2", NextToPlayer));
             Assert.Equal(Drop("SilverOre", 1), Host.Dig("digg", NextToPlayer));
+            Assert.Empty(Host.Dig("digg", new Vector3(20, 0, 0)));
         }
 
         [Fact]

@@ -22,6 +22,8 @@ namespace ModAttacksNS
                 return;
 
             var player = Player.GetClosestPlayer(hitPoint, 10f);
+            if (player == null)
+                return;
 
             var weapon = player.GetCurrentWeapon();
             var biome = player.GetCurrentBiome();
