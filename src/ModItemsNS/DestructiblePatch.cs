@@ -16,10 +16,10 @@ namespace ModItemsNS
         {
             Mod.logger.LogInfo($"something destroyed : {__instance}");
 
-            var test = __instance.ToString();
+            var objectName = __instance.ToString();
             // Unity's ToString yields "name (Type)", and spawned instances carry "(Clone)" in the
             // name. Renamed or other rock prefabs never reach the roll.
-            if (test != "Rock_4(Clone) (Destructible)" && test != "Rock_7(Clone) (Destructible)" && test != "Rock_4_plains(Clone) (Destructible)")
+            if (objectName != "Rock_4(Clone) (Destructible)" && objectName != "Rock_7(Clone) (Destructible)" && objectName != "Rock_4_plains(Clone) (Destructible)")
                 return;
 
             Mod.logger.LogInfo($"a rock has destroyed : {__instance}");
